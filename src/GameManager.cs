@@ -13,7 +13,7 @@ public class GameManager : MonoBehaviour
     public int activeCar;
     public UIController UC;
     public bool isDebugging;
-    bool isFinished;
+    public bool isFinished;
     private void Awake()
     {
         // timeScale persists across scene loads; reset it so the level runs.
@@ -24,19 +24,19 @@ public class GameManager : MonoBehaviour
             levelNo = PlayerPrefs.GetInt("LevelNo", 0);
         }
 
-        // Ten levels per car: 1–9 use car 0, 10–19 car 1, 20–29 car 2, 30 and up car 3. This
+        // Ten levels per car: 1–10 use car 0, 11–20 car 1, 21–30 car 2, 31 and up car 3. This
         // overrides the saved CarNo.
-        if (levelNo < 10)
+        if (levelNo <= 10)
         {
             Instantiate(playerCars[0]);
             activeCar = 0;
         }
-        else if (levelNo >= 10 && levelNo < 20)
+        else if (levelNo > 10 && levelNo <= 20)
         {
             Instantiate(playerCars[1]);
             activeCar = 1;
         }
-        else if (levelNo >= 20 && levelNo < 30)
+        else if (levelNo > 20 && levelNo <= 30)
         {
             Instantiate(playerCars[2]);
             activeCar = 2;

@@ -66,6 +66,7 @@ public class MainMenuController : MonoBehaviour
 
     currentCar = PlayerPrefs.GetInt("CarNo", 0);
     unlockLevels = PlayerPrefs.GetInt("UnlockLevels", 1);
+    checkMode();
     UpdateCoins();
     CheckControls();
     if (ConsoliAds.Instance != null)
@@ -174,6 +175,7 @@ public class MainMenuController : MonoBehaviour
     Analytics.CustomEvent("MainMenu Play Clicked");
     FindObjectOfType<SoundManager>().PlayClickSound();
     unlockEverythingOffer.SetActive(false);
+    glideTo(endMarker);
   }
   public void EquipCar(int mode)
   {
@@ -184,6 +186,7 @@ public class MainMenuController : MonoBehaviour
     CheckLevels(mode);
     FindObjectOfType<SoundManager>().PlayClickSound();
     UpdateCoins();
+    glideTo(endMarker2);
   }
 
   void CheckLevels(int carLevels)
@@ -395,6 +398,7 @@ public class MainMenuController : MonoBehaviour
     checkCarButtonMode();
     FindObjectOfType<SoundManager>().PlayClickSound();
     unlockEverythingPopUp.SetActive(false);
+    glideTo(endMarker);
   }
   public void backFromCarSelect()
   {
@@ -402,6 +406,16 @@ public class MainMenuController : MonoBehaviour
     CarSelect.SetActive(false);
     unlockEverythingPopUp.SetActive(false);
     FindObjectOfType<SoundManager>().PlayClickSound();
+    StartCoroutine("WaitForAnimator");
+  }
+  // Hands the camera from its animation to the glide that Update runs towards target.
+  void glideTo(Transform target)
+  {
+    cameraMain.GetComponent<Animator>().enabled = false;
+    endTarget = target;
+    startTime = Time.time;
+    journeyLength = Vector3.Distance(startMarker.position, endTarget.position);
+    isLerping = true;
   }
   IEnumerator WaitForAnimator()
   {
@@ -439,7 +453,14 @@ public class MainMenuController : MonoBehaviour
   }
   public void sfxToggle(Toggle isOn)
   {
-
+    if (isOn.isOn)
+    {
+      FindObjectOfType<SoundManager>().CheckSoundsbfx(0);
+    }
+    else
+    {
+      FindObjectOfType<SoundManager>().CheckSoundsbfx(1);
+    }
   }
   public void SelectCarControls(int controlNo)
   {
@@ -480,6 +501,7 @@ public class MainMenuController : MonoBehaviour
   public void succesfullUnlockAll()
   {
     succesfullUnlockLevel();
+    succesfullUnlockCars();
   }
   public void succesfullUnlockLevel()
   {

@@ -76,9 +76,10 @@ public class UIController : MonoBehaviour {
 		{
 			levelComplete.SetActive(true);
 			controlsPanel.SetActive(false);
-			// Car progress starts at 1 and rises only while it does not exceed levelNo. Stored 3
-			// on level 3 gives 4; replaying level 2 leaves 4.
-			if(PlayerPrefs.GetInt("Car"+FindObjectOfType<GameManager>().activeCar,1)<=FindObjectOfType<GameManager>().levelNo)
+			// Car progress starts at 1 and rises only while it does not exceed the level's place in
+			// its mode (levelNo less ten per mode before it). Stored 3 on level 3 or 13 gives 4;
+			// replaying level 2 leaves 4.
+			if(PlayerPrefs.GetInt("Car"+FindObjectOfType<GameManager>().activeCar,1)<=FindObjectOfType<GameManager>().levelNo-10*FindObjectOfType<GameManager>().activeCar)
 			{
 				PlayerPrefs.SetInt("Car"+FindObjectOfType<GameManager>().activeCar,PlayerPrefs.GetInt("Car"+FindObjectOfType<GameManager>().activeCar,1)+1);
 			}
@@ -222,8 +223,10 @@ public class UIController : MonoBehaviour {
 
 	public void Revive()
 	{
-		// Cleared so obstacles can fail the level again after reviving.
+		// Cleared so the finish line and obstacles can end the level again after reviving.
 		obstacles.oneTime = false;
+		ifDone = false;
+		FindObjectOfType<GameManager>().isFinished = false;
 		FindObjectOfType<reviveManager>().Revive();
 	}
 }

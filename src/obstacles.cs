@@ -41,6 +41,7 @@ public class obstacles : MonoBehaviour {
 			// Assumes the player collider has an RCC_CarControllerV3 above it.
 			obj.gameObject.GetComponentInParent<RCC_CarControllerV3>().canControl=false;
 		
+			totalBlinks = 0;
 			StartCoroutine("waitForCollision");
 
 			FindObjectOfType<SoundManager> ().carImpactSound ();
@@ -61,6 +62,7 @@ public class obstacles : MonoBehaviour {
 			
 			FindObjectOfType<RCC_CarControllerV3>().canControl=false;
 			
+			totalBlinks = 0;
 			StartCoroutine("waitForCollision");
 			
 			FindObjectOfType<SoundManager> ().carImpactSound ();
@@ -69,8 +71,9 @@ public class obstacles : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Blinks the collision material each second. Only the first pass fails the level, and the loop
-	/// repeats while the object stays active.
+	/// Blinks the collision material each second. Only the first pass after a hit fails the level,
+	/// so after a revive the blinking goes on without failing it again; the loop repeats while the
+	/// object stays active.
 	/// </summary>
 	IEnumerator waitForCollision()
 	{
@@ -80,7 +83,8 @@ public class obstacles : MonoBehaviour {
 		yield return new WaitForSeconds(0.5f);
 		material.material = tempMainMaterial;
 
-		if (!oneTime)
+		totalBlinks++;
+		if (!oneTime && totalBlinks == 1)
 		{
 			Gm.LevelFail();
 			oneTime = true;
