@@ -38,13 +38,13 @@ public static class Program
     static void Click(string name, string method, string arg)
     {
         var target = GameObject.Find(name);
-        var script = target?.GetComponents<MonoBehaviour>().FirstOrDefault(s => s.GetType().GetMethod(method) != null);
+        var script = target?.GetComponents<MonoBehaviour>().FirstOrDefault(s => s.GetType().GetMethods().Any(m => m.Name == method));
         if (script == null)
         {
             Console.WriteLine(target == null ? "no active object: " + name : $"no method {method} on {name}");
             return;
         }
-        var m = script.GetType().GetMethod(method);
+        var m = script.GetType().GetMethods().First(m => m.Name == method);
         var parameters = m.GetParameters();
         object[] args = null;
         if (parameters.Length == 1)
