@@ -41,7 +41,6 @@ public class GameObject : Object
         Host.objects.Add(this);
     }
 
-    public GameObject gameObject => this;
     public bool activeInHierarchy => activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
     public void SetActive(bool value)
