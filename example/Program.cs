@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -38,13 +39,13 @@ public static class Program
     static void Click(string name, string method, string arg)
     {
         var target = GameObject.Find(name);
-        var script = target?.GetComponents<MonoBehaviour>().FirstOrDefault(s => s.GetType().GetMethods().Any(m => m.Name == method));
+        MethodInfo m = null;
+        var script = target?.GetComponents<MonoBehaviour>().FirstOrDefault(s => (m = s.GetType().GetMethods().FirstOrDefault(x => x.Name == method)) != null);
         if (script == null)
         {
             Console.WriteLine(target == null ? "no active object: " + name : $"no method {method} on {name}");
             return;
         }
-        var m = script.GetType().GetMethods().First(m => m.Name == method);
         var parameters = m.GetParameters();
         object[] args = null;
         if (parameters.Length == 1)

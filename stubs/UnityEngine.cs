@@ -230,7 +230,6 @@ public static class PlayerPrefs
     public static void SetInt(string key, int value) => Host.prefs[key] = value;
     public static string GetString(string key, string defaultValue = "") => Host.prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
     public static void SetString(string key, string value) => Host.prefs[key] = value;
-    public static void DeleteAll() => Host.prefs.Clear();
 }
 
 public static class Debug
