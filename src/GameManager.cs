@@ -49,7 +49,7 @@ public class GameManager : MonoBehaviour
         // levelNo is 1-based: level 1 spawns levels[0].
         Instantiate(levels[levelNo-1]);
         UC = FindObjectOfType<UIController>();
-        Analytics.CustomEvent("Game complete car = " + activeCar + " level = " + levelNo);
+        Analytics.CustomEvent("Game start car = " + activeCar + " level = " + levelNo);
 
     }
     private void Start()
@@ -75,7 +75,7 @@ public class GameManager : MonoBehaviour
         {
             UC.StartCoroutine("LevelFail");
             Debug.Log("Level Fail");
-             Analytics.CustomEvent("Game complete car = " + activeCar + " level = " + levelNo);
+             Analytics.CustomEvent("Game fail car = " + activeCar + " level = " + levelNo);
 
             isFinished = true;
         }

@@ -78,7 +78,9 @@ public class LevelTests
         Expect("!LevelFail", "Controls");
         Do("wait 3");
         Expect("!LevelFail");
-        Do("touch FinishLine", "wait 2");
+        Do("touch Obstacle", "wait 3");
+        Expect("LevelFail");
+        Do("click UI Revive", "touch FinishLine", "wait 2");
         Expect("LevelComplete");
     }
 
