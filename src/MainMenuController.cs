@@ -253,8 +253,7 @@ public class MainMenuController : MonoBehaviour
   }
   void checkCarButtonMode()
   {
-    bool a = checkIfCarBought(currentCar);
-    if (a)
+    if (checkIfCarBought(currentCar))
     {
       prices.gameObject.SetActive(false);
     }
@@ -440,8 +439,7 @@ public class MainMenuController : MonoBehaviour
   }
   public void bGToggle()
   {
-    bool tempBool = bfxToggle.isOn;
-    if (tempBool)
+    if (bfxToggle.isOn)
     {
       FindObjectOfType<SoundManager>().CheckSoundsbfx(0);
 

@@ -181,11 +181,9 @@ public class UIController : MonoBehaviour {
 		}
 	}
 	public void bGToggle(){
-		bool a;
-		a = bgSound.isOn;
 		FindObjectOfType<SoundManager>().PlayClickSound();
 		// Both toggles pass 0 when on and 1 when off.
-		if(a){
+		if(bgSound.isOn){
 			FindObjectOfType<SoundManager>().CheckSoundsbfx(0);
 		}
 		else{
@@ -193,10 +191,8 @@ public class UIController : MonoBehaviour {
 		}
 	}
 	public void sfxToggle(){
-		bool a;
-		a=sfxSound.isOn;
 		FindObjectOfType<SoundManager>().PlayClickSound();
-		if(a){
+		if(sfxSound.isOn){
 			FindObjectOfType<SoundManager>().CheckSoundsbfx(0);
 		}
 		else{
