@@ -75,7 +75,7 @@ public class GameManager : MonoBehaviour
         {
             UC.StartCoroutine("LevelFail");
             Debug.Log("Level Fail");
-             Analytics.CustomEvent("Game fail car = " + activeCar + " level = " + levelNo);
+            Analytics.CustomEvent("Game fail car = " + activeCar + " level = " + levelNo);
 
             isFinished = true;
         }

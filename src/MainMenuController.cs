@@ -189,38 +189,38 @@ public class MainMenuController : MonoBehaviour
     glideTo(endMarker2);
   }
 
-  void CheckLevels(int carLevels)
+  void CheckLevels(int mode)
   {
     // "Car" + mode holds how many levels are unlocked in that mode, defaulting to 1.
-    int a = PlayerPrefs.GetInt("Car" + carLevels, 1);
-    int unlockscount = 0;
+    int unlockedLevels = PlayerPrefs.GetInt("Car" + mode, 1);
+    int levelOffset = 0;
     // Each mode owns a block of ten level numbers. For mode 2, button 0 gets level 21. Modes above
     // 3 keep offset 0.
-    if (carLevels == 0)
+    if (mode == 0)
     {
-      unlockscount = 0;
+      levelOffset = 0;
     }
-    else if (carLevels == 1)
+    else if (mode == 1)
     {
-      unlockscount = 10;
+      levelOffset = 10;
     }
-    else if (carLevels == 2)
+    else if (mode == 2)
     {
-      unlockscount = 20;
+      levelOffset = 20;
     }
-    else if (carLevels == 3)
+    else if (mode == 3)
     {
-      unlockscount = 30;
+      levelOffset = 30;
     }
-    Debug.Log(" " + a + " " + a);
+    Debug.Log(" " + unlockedLevels + " " + unlockedLevels);
     for (int i = 0; i < levels.Length; i++)
     {
-      if (i < a)
+      if (i < unlockedLevels)
       {
         // Child 0 of a level button is its lock overlay: inactive means playable. LevelSelect
         // relies on this.
         levels[i].transform.GetChild(0).gameObject.SetActive(false);
-        levels[i].GetComponent<LevelUnlocks>().levelNo = i + unlockscount + 1;
+        levels[i].GetComponent<LevelUnlocks>().levelNo = i + levelOffset + 1;
       }
       else
       {
@@ -240,10 +240,10 @@ public class MainMenuController : MonoBehaviour
   bool checkIfCarBought(int carNo)
 
   {
-    string tempString = PlayerPrefs.GetString("Bought", string.Empty);
-    for (int i = 0; i < tempString.Length; i++)
+    string boughtCars = PlayerPrefs.GetString("Bought", string.Empty);
+    for (int i = 0; i < boughtCars.Length; i++)
     {
-      if (tempString[i].ToString() == carNo.ToString())
+      if (boughtCars[i].ToString() == carNo.ToString())
       {
         return true;
       }
@@ -449,9 +449,9 @@ public class MainMenuController : MonoBehaviour
       FindObjectOfType<SoundManager>().CheckSoundsbfx(1);
     }
   }
-  public void sfxToggle(Toggle isOn)
+  public void sfxToggle(Toggle toggle)
   {
-    if (isOn.isOn)
+    if (toggle.isOn)
     {
       FindObjectOfType<SoundManager>().CheckSoundsbfx(0);
     }
@@ -518,15 +518,15 @@ public class MainMenuController : MonoBehaviour
   }
   void CheckControls()
   {
-    Color tempColor = new Color(1, 1, 1, 0.5f);
+    Color buttonColor = new Color(1, 1, 1, 0.5f);
     for (int i = 0; i < carControlsButton.Length; i++)
     {
-      carControlsButton[i].gameObject.GetComponent<Image>().color = tempColor;
+      carControlsButton[i].gameObject.GetComponent<Image>().color = buttonColor;
     }
-    tempColor = new Color(1, 1, 1, 1);
+    buttonColor = new Color(1, 1, 1, 1);
     // The stored "CarControls" value must be a valid index into carControlsButton. The selected
     // button gets full alpha and the others half.
-    carControlsButton[PlayerPrefs.GetInt("CarControls", 0)].gameObject.GetComponent<Image>().color = tempColor;
+    carControlsButton[PlayerPrefs.GetInt("CarControls", 0)].gameObject.GetComponent<Image>().color = buttonColor;
 
   }
 }

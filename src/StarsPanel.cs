@@ -14,22 +14,22 @@ public class StarsPanel : MonoBehaviour {
     public GameObject mainRate;
     public GameObject valuableFeedBack;
 
-    public void starClicked(int starsno)
+    public void starClicked(int starIndex)
     {
-        // starsno is a zero-based index: only stars above it are emptied, so the clicked star
+        // starIndex is a zero-based index: only stars above it are emptied, so the clicked star
         // stays filled.
-        for (int a = totalStars.Length-1; a > starsno; a--)
+        for (int i = totalStars.Length-1; i > starIndex; i--)
         {
-            totalStars[a].sprite =  starEmptyImage;
+            totalStars[i].sprite =  starEmptyImage;
         }
 
-        StartCoroutine(waitForStars(starsno));
+        StartCoroutine(waitForStars(starIndex));
     }
-    IEnumerator waitForStars(int starsno)
+    IEnumerator waitForStars(int starIndex)
     {
         yield return new WaitForSeconds(0.5f);
         // Index 3 or 4 (four or five stars) opens feedBack; lower ratings open valuableFeedBack.
-        if (starsno > 2)
+        if (starIndex > 2)
         {
             feedBack.SetActive(true);
             gameObject.transform.parent.gameObject.SetActive(false);
@@ -39,6 +39,6 @@ public class StarsPanel : MonoBehaviour {
             valuableFeedBack.SetActive(true);
             gameObject.transform.parent.gameObject.SetActive(false);
         }
-        UnityEngine.Analytics.Analytics.CustomEvent("rated stars = " + (starsno+1).ToString());
+        UnityEngine.Analytics.Analytics.CustomEvent("rated stars = " + (starIndex+1).ToString());
     }
 }

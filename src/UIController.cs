@@ -10,7 +10,7 @@ public class UIController : MonoBehaviour {
 	public GameObject controlsPanel;			//Storing The panel that has the complete controls
 	public GameObject pausePanel;				//Storing the Panel That is shown when player pauses the level
 	public GameObject loading;
-	public RCC_MobileButtons RccMobile; 		// REACH CarController Script to Access it In Whole Script
+	public RCC_MobileButtons RccMobile; 		// The car controller's mobile buttons, which set the control scheme
 	public Toggle bgSound, sfxSound;			//Play with the toggles
 	public GameObject ReviveButton;
 

@@ -2,17 +2,17 @@ using UnityEngine;
 using System.Collections;
 
 public class obstacles : MonoBehaviour {
-	Renderer material;
+	Renderer objectRenderer;
 	public Material	materialCollision;
-	Material	tempMainMaterial;
+	Material	mainMaterial;
 	public GameManager	Gm;
 	int totalBlinks;
 	public static bool oneTime = false;
 	public bool isLoadedObs;
 	// Use this for initialization
 	void Start () {
-		material = GetComponent<Renderer>();
-		tempMainMaterial = material.material;
+		objectRenderer = GetComponent<Renderer>();
+		mainMaterial = objectRenderer.material;
 		Gm = FindObjectOfType<GameManager>();
 		// Every obstacle resets the shared static flag when it starts.
 		oneTime = false;
@@ -78,10 +78,10 @@ public class obstacles : MonoBehaviour {
 	IEnumerator waitForCollision()
 	{
 		yield return new WaitForSeconds(0.5f);
-		material.material = materialCollision;
+		objectRenderer.material = materialCollision;
 
 		yield return new WaitForSeconds(0.5f);
-		material.material = tempMainMaterial;
+		objectRenderer.material = mainMaterial;
 
 		totalBlinks++;
 		if (!oneTime && totalBlinks == 1)
